@@ -69,7 +69,6 @@ public class QuestionsManager : MonoBehaviour
         if(questionsList[playerIndex].Count == 0)
         {
             questionsList[playerIndex] = new List<string>(questionsList2[playerIndex]);
-            questionsList2[playerIndex].Clear();
         }
 
         uiText.text = text;
@@ -138,11 +137,9 @@ public class QuestionsManager : MonoBehaviour
         for (int i = 0; i < playersCount; ++i)
         {
             questionsList[i] = new List<string>(questions);
+            // The player's whole pool, kept apart to refill their list once it is used up.
+            questionsList2[i] = new List<string>(questions);
         }
-
-        // Array.Copy copies the list references, so each questionsList2 entry is the same List
-        // object as in questionsList.
-        System.Array.Copy(questionsList, questionsList2, playersCount);
 
     }
 
