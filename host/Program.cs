@@ -107,11 +107,6 @@ public static class Program
             case "back":
                 Input.heldKeys.Add(KeyCode.Escape);
                 break;
-            case "":
-                break;
-            default:
-                Console.WriteLine("unknown command: " + command);
-                break;
         }
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public string name;
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
     }
@@ -25,9 +24,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         readonly GameObject parent;
 
-        /// <summary>
-        /// The parent stands in for Unity's transform hierarchy. A new object joins the scene being built.
-        /// </summary>
+        // The parent stands in for Unity's transform hierarchy. A new object joins the scene being built.
         public GameObject(string name, GameObject parent = null)
         {
             this.name = name;
@@ -62,9 +59,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        /// <summary>
-        /// Runs the routine up to its first yield now; the frame loop resumes it later.
-        /// </summary>
+        // Runs the routine up to its first yield now; the frame loop resumes it later.
         public void StartCoroutine(IEnumerator routine)
         {
             Engine.Resume(new Engine.Routine { routine = routine });
@@ -92,9 +87,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
     }
 
-    /// <summary>
-    /// The player loop: builds a scene through the host's builder, wakes it and runs its frames.
-    /// </summary>
+    // The player loop: builds a scene through the host's builder, wakes it and runs its frames.
     public static class Engine
     {
         internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -209,9 +202,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        /// <summary>
-        /// The scene is destroyed and built again at the end of the frame.
-        /// </summary>
+        // The scene is destroyed and built again at the end of the frame.
         public static void LoadScene(int sceneBuildIndex)
         {
             Engine.sceneToLoad = sceneBuildIndex;

@@ -64,9 +64,7 @@ namespace UnityEngine
         public static void Log(object message) => Console.Error.WriteLine(message);
     }
 
-    /// <summary>
-    /// Kept in a file in persistentDataPath, read at first use and written by Save.
-    /// </summary>
+    // Kept in a file in persistentDataPath, read at first use and written by Save.
     public static class PlayerPrefs
     {
         internal static string loadedFrom;
@@ -109,9 +107,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>
-        /// A TextAsset for each file under Resources/path beside the program.
-        /// </summary>
+        // A TextAsset for each file under Resources/path beside the program.
         public static Object[] LoadAll(string path)
         {
             string folder = Path.Combine(AppContext.BaseDirectory, "Resources", path);
@@ -127,9 +123,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        /// <summary>
-        /// The keys the host holds down this frame.
-        /// </summary>
+        // The keys the host holds down this frame.
         public static readonly HashSet<KeyCode> heldKeys = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) => heldKeys.Contains(key);
@@ -147,9 +141,7 @@ namespace UnityEngine
 
         public static Camera main => Engine.objects.Where(o => o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-        /// <summary>
-        /// An orthographic camera at the origin shows 2 * orthographicSize units from bottom to top.
-        /// </summary>
+        // An orthographic camera at the origin shows 2 * orthographicSize units from bottom to top.
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float height = 2f * orthographicSize;
@@ -158,9 +150,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>
-    /// A blank placeholder: the clip has only its name.
-    /// </summary>
+    // A blank placeholder: the clip has only its name.
     public class AudioClip : Object
     {
     }

@@ -49,9 +49,7 @@ namespace UnityEngine.UI
         public readonly UnityEvent onValueChanged = new UnityEvent();
         float current;
 
-        /// <summary>
-        /// Kept between minValue and maxValue; a change calls onValueChanged.
-        /// </summary>
+        // Kept between minValue and maxValue; a change calls onValueChanged.
         public float value
         {
             get => current;
