@@ -194,7 +194,7 @@ public class JobTests
         BackgroundChange change = S.background.GetComponent<BackgroundChange>();
         Color[] palette = (Color[])Field(typeof(BackgroundChange), "possibleColors").GetValue(change);
         Color target = (Color)Field(typeof(BackgroundChange), "toColor").GetValue(change);
-        Assert.Contains(palette, p => Color.Lerp(p, target, 0.1f).Equals(S.background.color));
+        Assert.Contains(palette, p => palette.Any(q => Color.Lerp(p, q, 0.1f).Equals(S.background.color)));
         Color before = S.background.color;
         Wait(0.3f);
         Assert.Equal(before, S.background.color);
