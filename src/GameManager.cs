@@ -72,9 +72,9 @@ public class GameManager : MonoBehaviour
 
     void Update()
     {
-        // GetKey is true on every frame while the key is held. On Android the back button arrives
-        // as Escape.
-        if (Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down. On Android the back button
+        // arrives as Escape.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (gameState == GameStatus.BombExplode || gameState == GameStatus.Game)
             {

@@ -180,6 +180,8 @@ public class JobTests
         Step("add Podskocz.");
         Step("start");
         Step("back");
+        Step("back");
+        Assert.True(Engine.running);
         Assert.StartsWith("[menu]", Program.Show());
         Assert.False(S.addText.gameObject.activeSelf);
         Step("sound");

@@ -135,6 +135,7 @@ namespace UnityEngine
                 }
                 Call(component, "Update");
             }
+            Input.lastKeys = new HashSet<KeyCode>(Input.heldKeys);
             foreach (Routine routine in routines.ToArray())
             {
                 if (routine.frame < frame && Time.time >= routine.wakeAt)

@@ -126,7 +126,11 @@ namespace UnityEngine
         // The keys the host holds down this frame.
         public static readonly HashSet<KeyCode> heldKeys = new HashSet<KeyCode>();
 
+        internal static HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
+
         public static bool GetKey(KeyCode key) => heldKeys.Contains(key);
+
+        public static bool GetKeyDown(KeyCode key) => GetKey(key) && !lastKeys.Contains(key);
     }
 
     public static class Screen
