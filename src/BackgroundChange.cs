@@ -12,15 +12,15 @@ public class BackgroundChange : MonoBehaviour
     {
         get
         {
-            return spriteRenderer.color;
+            return image.color;
         }
         set
         {
-            spriteRenderer.color = value;
+            image.color = value;
         }
     }
 
-    Image spriteRenderer;
+    Image image;
 
     [SerializeField]
     Color toColor;
@@ -48,7 +48,7 @@ public class BackgroundChange : MonoBehaviour
 
     void Awake()
     {
-        spriteRenderer = GetComponent<Image>();
+        image = GetComponent<Image>();
 
         backgroundColor = getRandomColor();
         toColor = getRandomColor();
@@ -68,7 +68,7 @@ public class BackgroundChange : MonoBehaviour
             // Lerp never reaches the target exactly, so a near-match threshold decides when to
             // retarget. The new pick may be the same colour, which only retargets again on the
             // next step.
-            if (compareColos(toColor, backgroundColor))
+            if (compareColors(toColor, backgroundColor))
             {
                 toColor = getRandomColor();
             }
@@ -88,7 +88,7 @@ public class BackgroundChange : MonoBehaviour
     /// Colours count as close when every channel differs by less than 0.1. For example, 0.957
     /// against 0.870 gives 957 - 870 = 87, which is close.
     /// </summary>
-    bool compareColos(Color a, Color b)
+    bool compareColors(Color a, Color b)
     {
         bool r = Mathf.Abs((int)(a.r * 1000) - (int)(b.r * 1000)) < 100;
         bool g = Mathf.Abs((int)(a.g * 1000) - (int)(b.g * 1000)) < 100;

@@ -44,16 +44,16 @@ public class BombManager : MonoBehaviour
         countdowning = false;
     }
 
-    public void ResetCountdowning(int pleyers = 0)
+    public void ResetCountdowning(int playerCount = 0)
     {
         if (players > 2)
         {
-            players = pleyers;
+            players = playerCount;
         }
 
         // With the field at 2 and 4 players passed: 2 * (16..17.5 - 1.04) * (0.7..1.5), which
         // gives about 20.9 to 49.4 seconds.
-        timeToBoom = players * (UnityEngine.Random.Range(16f, 17.5f) - pleyers * .26f) * UnityEngine.Random.Range(.7f, 1.5f);
+        timeToBoom = players * (UnityEngine.Random.Range(16f, 17.5f) - playerCount * .26f) * UnityEngine.Random.Range(.7f, 1.5f);
 
         boomCounter = timeToBoom;
     }

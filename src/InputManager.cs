@@ -35,20 +35,20 @@ public class InputManager : MonoBehaviour
 
         try
         {
-            int tmp = int.Parse(inputField.text);
+            int players = int.Parse(inputField.text);
 
-            if(tmp > slider.maxValue)
+            if(players > slider.maxValue)
             {
                 slider.value = slider.maxValue;
                 inputField.text = slider.maxValue.ToString();
-            }else if(tmp < slider.minValue)
+            }else if(players < slider.minValue)
             {
                 slider.value = slider.minValue;
                 inputField.text = slider.minValue.ToString();
             }
             else
             {
-                slider.value = tmp;
+                slider.value = players;
             }
 
         }

@@ -25,11 +25,11 @@ public class QuestionsManager : MonoBehaviour
     /// not for one player until their list is refilled.
     /// </summary>
     List<string>[] questionsList;
-    List<string>[] questionsList2;
+    List<string>[] questionsPool;
     int playersCount;
     int playerIndex;
 
-    int coustomCount;
+    int customCount;
 
     string path = "Custom.txt";
 
@@ -37,7 +37,7 @@ public class QuestionsManager : MonoBehaviour
     {
         path = Application.persistentDataPath + "/" + path;
 
-        coustomCount = PlayerPrefs.GetInt("CustomCount",0);
+        customCount = PlayerPrefs.GetInt("CustomCount",0);
     }
     
     public void SetupPlayers(int players)
@@ -45,7 +45,7 @@ public class QuestionsManager : MonoBehaviour
         playersCount = players;
 
         questionsList = new List<string>[players];
-        questionsList2 = new List<string>[players];
+        questionsPool = new List<string>[players];
 
 
         for (int i = 0; i < players; ++i)
@@ -68,7 +68,7 @@ public class QuestionsManager : MonoBehaviour
 
         if(questionsList[playerIndex].Count == 0)
         {
-            questionsList[playerIndex] = new List<string>(questionsList2[playerIndex]);
+            questionsList[playerIndex] = new List<string>(questionsPool[playerIndex]);
         }
 
         uiText.text = text;
@@ -96,9 +96,9 @@ public class QuestionsManager : MonoBehaviour
         List<string> questions = new List<string>();
 
         // Every TextAsset under Resources/Texts counts as one file.
-        foreach (var tmp in Resources.LoadAll("Texts"))
+        foreach (var asset in Resources.LoadAll("Texts"))
         {
-            TextAsset ta = tmp as TextAsset;
+            TextAsset ta = asset as TextAsset;
 
             if (ta != null)
             {
@@ -138,7 +138,7 @@ public class QuestionsManager : MonoBehaviour
         {
             questionsList[i] = new List<string>(questions);
             // The player's whole pool, kept apart to refill their list once it is used up.
-            questionsList2[i] = new List<string>(questions);
+            questionsPool[i] = new List<string>(questions);
         }
 
     }
@@ -150,7 +150,7 @@ public class QuestionsManager : MonoBehaviour
     {
         List<string> customs = new List<string>();
         int cnt = 0;
-        for (int i = 0; i < coustomCount; ++i)
+        for (int i = 0; i < customCount; ++i)
         {
             string custom = PlayerPrefs.GetString("Custom" + i, string.Empty);
 
@@ -179,8 +179,8 @@ public class QuestionsManager : MonoBehaviour
         }
 
         // The key is written now, but CustomCount is persisted only in OnDestroy.
-        PlayerPrefs.SetString("Custom" + coustomCount, entireText);
-        ++coustomCount;
+        PlayerPrefs.SetString("Custom" + customCount, entireText);
+        ++customCount;
 
         Debug.Log("Dodano " + entireText);
 
@@ -192,18 +192,18 @@ public class QuestionsManager : MonoBehaviour
     public void RemoveCustom()
     {
         // Deletes every key and brings the count to 0, so new customs start again at Custom0.
-        int iterTmp = coustomCount;
+        int count = customCount;
 
-        for (int i = 0; i < iterTmp; ++i)
+        for (int i = 0; i < count; ++i)
         {
             PlayerPrefs.DeleteKey("Custom" + i);
-            --coustomCount;
+            --customCount;
         }
     }
 
     void OnDestroy()
     {
-        PlayerPrefs.SetInt("CustomCount", coustomCount);
+        PlayerPrefs.SetInt("CustomCount", customCount);
         PlayerPrefs.Save();
 
     }
