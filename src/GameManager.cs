@@ -111,9 +111,7 @@ public class GameManager : MonoBehaviour
 
     void Save()
     {
-        int sb = soundActive ? 1 : 0;
-
-        PlayerPrefs.SetInt("sound", sb);
+        PlayerPrefs.SetInt("sound", soundActive ? 1 : 0);
         PlayerPrefs.Save();
     }
 

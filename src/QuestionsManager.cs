@@ -103,9 +103,7 @@ public class QuestionsManager : MonoBehaviour
             if (ta != null)
             {
                 //load questions into questions stack
-                string entireText = ta.text;
-
-                var allLines = entireText.Split('\n');
+                var allLines = ta.text.Split('\n');
 
                 foreach (string rawLine in allLines)
                 {
@@ -170,7 +168,7 @@ public class QuestionsManager : MonoBehaviour
 
     public void AddQuestions()
     {
-        string entireText = inputField.text.ToString().Trim();
+        string entireText = inputField.text.Trim();
 
         // An identical saved custom makes this a no-op.
         if (LoadCustoms().Contains(entireText))
